@@ -77,11 +77,11 @@ namespace Volumex
 
             // Registry.GetValue returns null for a missing key, so creating the key lets the later
             // reads of it fall back to 0.
-            Registry.LocalMachine.CreateSubKey("Software\\ELBENOR Prideto\\Volumex");
+            Registry.LocalMachine.CreateSubKey("Software\\ELBENOR Prideto\\Volumex").Close();
 
             // With Volicon above 0 or PSwarning at 1 the controller may start; otherwise
             // first-time setup runs.
-            if ((int)Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\ELBENOR Prideto\\Volumex", "Volicon", 0) > 0 ||
+            if ((int)(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\ELBENOR Prideto\\Volumex", "Volicon", 0) ?? 0) > 0 ||
                 (int)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\ELBENOR Prideto\\Volumex", "PSwarning", 0) == 1)
             {
                 if (detectPS())
@@ -116,8 +116,10 @@ namespace Volumex
 
         private bool detectPS()
         {
-            if (Registry.CurrentUser.OpenSubKey("Software\\PocketShield") != null)
+            RegistryKey ps = Registry.CurrentUser.OpenSubKey("Software\\PocketShield");
+            if (ps != null)
             {
+                ps.Close();
                 return true;
             }
             return false;
