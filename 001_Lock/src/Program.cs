@@ -26,8 +26,7 @@ namespace Lock
         private static int MakeLParam(int LoWord, int HiWord)
         {
             // Low word is masked to 16 bits. MakeLParam(0, 1) gives 0x00010000 (65536).
-            int LPARAM = (HiWord << 16) | (LoWord & 0xffff);
-            return LPARAM;
+            return (HiWord << 16) | (LoWord & 0xffff);
         }
 
         static void Main(string[] args)
