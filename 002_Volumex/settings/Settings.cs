@@ -32,9 +32,9 @@ namespace Volumex
             {
                 Record(Registry.LocalMachine, "PSwarning");
             }
-            string id = Assembly.GetExecutingAssembly().GetName().CodeBase;
-            id = id.Substring(0, id.LastIndexOf("\\") + 1);
-            Process.Start(id + "volumex.exe");
+            string folder = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            folder = folder.Substring(0, folder.LastIndexOf("\\") + 1);
+            Process.Start(folder + "volumex.exe");
             Close();
         }
 

@@ -18,7 +18,7 @@ namespace Volumex
 		/// <summary>
 		/// Stays null on every path that hands off to the settings program.
 		/// </summary>
-		private VolController C;
+		private VolController controller;
 
 		
 
@@ -51,8 +51,8 @@ namespace Volumex
             ClientSize = new System.Drawing.Size(240, 294);
             this.MinimizeBox = false;
             this.Name = "Launch";
-            this.Load += new System.EventHandler(this.Form1_Load);
-            this.Activated += new System.EventHandler(this.Form1_Activated);
+            this.Load += new System.EventHandler(this.Launch_Load);
+            this.Activated += new System.EventHandler(this.Launch_Activated);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.Launch_Closing);
             this.ResumeLayout(false);
 
@@ -68,12 +68,12 @@ namespace Volumex
 
 		}
 
-        private void Form1_Load(object sender, System.EventArgs e)
+        private void Launch_Load(object sender, System.EventArgs e)
         {
-            string id = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string folder = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
             // Keeps the folder and its trailing backslash, so "\Program Files\Volumex\volumex.exe"
             // becomes "\Program Files\Volumex\".
-            id = id.Substring(0, id.LastIndexOf("\\") + 1);
+            folder = folder.Substring(0, folder.LastIndexOf("\\") + 1);
 
             // Registry.GetValue returns null for a missing key, so creating the key lets the later
             // reads of it fall back to 0.
@@ -90,26 +90,26 @@ namespace Volumex
                     // With the product present, the controller starts only when PSwarning is 1.
                     if ((int)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\ELBENOR Prideto\\Volumex", "PSwarning", 0) == 1)
                     {
-                        C = new VolController();
+                        controller = new VolController();
 
                     }
                     else
                     {
-                        Process.Start(id + "volumexsettings.exe", "init");
+                        Process.Start(folder + "volumexsettings.exe", "init");
                         Application.Exit();
 
                     }
                 }
                 else
                 {
-                    C = new VolController();
+                    controller = new VolController();
                 }
                 // PSwarning at 1 therefore counts for a single launch only.
                 Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\ELBENOR Prideto\\Volumex", "PSwarning", 0);
             }
             else
             {
-                Process.Start(id + "volumexsettings.exe", "init");
+                Process.Start(folder + "volumexsettings.exe", "init");
                 Application.Exit();
             }
         }
@@ -132,16 +132,16 @@ namespace Volumex
         {
         }
 
-        private void Form1_Activated(object sender, System.EventArgs e)
+        private void Launch_Activated(object sender, System.EventArgs e)
         {
             this.Hide();
         }
 
         private void Launch_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (C != null)
+            if (controller != null)
             {
-                C.CloseController();
+                controller.CloseController();
             }
         }
     }
