@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using Volumex;
 using Xunit;
 
-// Run by the README's test command, HKCU and HKLM in temporary folders.
 public class Jobs
 {
     const string Key = "\\Software\\ELBENOR Prideto\\Volumex", Machine = "HKEY_LOCAL_MACHINE" + Key;
